@@ -1,5 +1,4 @@
 using System;
-using Core;
 using ZalviZo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -142,7 +141,7 @@ public class GameManager : Singleton<GameManager>
 		NewHighscore = false;
 		if (!isEndurance)
 		{
-			AnalyticsManager.StartLevel();
+			Core.AnalyticsManager.StartLevel();
 		}
 		enduranceLevel = 2;
 		// Every fifth level is a boss level, which turns the spikes on; ThemeManager reads

@@ -37,7 +37,7 @@ public class IronSource_Rewarded : MonoBehaviour
     {
         // The result is only reported here, so a reward that arrives after the close is not
         // counted for this video.
-        Ads.Manager.RewardVideoEnded(isCompleted);
+        Ads_Manager.Instance.RewardVideoEnded(isCompleted);
         Debug.Log("Rewarded Video Closed");
     }
 
@@ -67,7 +67,7 @@ public class IronSource_Rewarded : MonoBehaviour
     {
         isCompleted = false;
         // Reports failure at once, because no close event follows a show that failed.
-        Ads.Manager.RewardVideoEnded(false);
+        Ads_Manager.Instance.RewardVideoEnded(false);
         Debug.Log("Rewarded Video Failed To Show");
     }
 

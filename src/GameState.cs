@@ -1,0 +1,11 @@
+public enum GameState
+{
+	TitleScreen,
+	ShopScreen,
+	Reset,
+	Gameplay,
+	DeadWait,
+	Continue,
+	LevelComplete,
+	GameOver
+}

@@ -1,0 +1,7 @@
+namespace TemplateUI {
+	public enum UIScreen {
+		mainMenu,
+		gameOver,
+		gamePlay
+	}
+}

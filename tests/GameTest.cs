@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// Each test starts from a clean world with a fresh save folder, loads the example's scenes and plays like a user.
+public abstract class GameTest : IDisposable {
+	protected readonly string folder = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
+	protected string SavePath { get { return Path.Combine(folder, "save"); } }
+
+	protected GameTest() {
+		Directory.CreateDirectory(SavePath);
+		Scenes.Start(SavePath);
+	}
+
+	/// Starts again on the same save, as a second launch of the game.
+	protected void Relaunch() { Scenes.Start(SavePath); }
+
+	public virtual void Dispose() {
+		string[] errors = Engine.Errors.ToArray();
+		Directory.Delete(folder, true);
+		Assert.Empty(errors);
+	}
+
+	protected static void Click(string name, int n = 1) { Assert.Equal("clicked " + name, Engine.Click(name, n)); }
+	protected static void Wait(float seconds) { Engine.RunSeconds(seconds); }
+	protected static string Screen() { return Engine.Describe(); }
+	protected static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+	protected static GameManager Game { get { return GameManager.Instance; } }
+	protected static Transform Ball { get { return PlanetManager.Instance.player; } }
+	protected static bool Logged(string line) { return Engine.Log.Any(l => l.Contains(line)); }
+
+	protected static void Tap(float x = 540, float y = 960) {
+		Engine.Tap(x, y);
+		Engine.Frame();
+	}
+
+	/// Waits until the ball, orbiting its planet, points within degrees of the target (the next planet unless given), then taps.
+	protected static void AimAndTap(float degrees = 0, Transform target = null) {
+		for (int frame = 0; frame < 600; frame++) {
+			Transform planet = Ball.parent;
+			Transform aim = target ?? planet.GetComponent<PlanetController>().nextPlanet;
+			Vector3 flight = (Ball.position - planet.position).normalized, wanted = (aim.position - Ball.position).normalized;
+			double angle = Math.Acos(Math.Min(1, Vector3.Dot(flight, wanted))) * 180 / Math.PI;
+			if (Math.Abs(angle - degrees) < 1.3) {
+				Tap();
+				return;
+			}
+			Engine.Frame();
+		}
+		throw new Exception("the ball never pointed at its target");
+	}
+
+	/// Shoots perfectly at the next planet and waits for the landing.
+	protected static void HitNext(float degrees = 0) {
+		int circles = Game.numOfCircles;
+		AimAndTap(degrees);
+		for (int frame = 0; frame < 120 && Game.numOfCircles == circles; frame++) Engine.Frame();
+		Assert.Equal(circles + 1, Game.numOfCircles);
+	}
+
+	protected static void StartLevel() {
+		Click("Play");
+		Wait(0.6f);
+		Assert.Equal(GameState.Gameplay, Game.currentState);
+	}
+}
