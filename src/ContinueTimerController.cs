@@ -44,12 +44,6 @@ public class ContinueTimerController : MonoBehaviour
         continueObj.SetActive(true);
         gameOverObj.SetActive(false);
 
-        // With no network the timer starts full, so the next Update closes the offer.
-        if(Application.internetReachability == NetworkReachability.NotReachable)
-        {
-            timer = (float)totalTime;
-        }
-
         // When no continues are left, endurance mode skips straight to game over.
         if (continues <= 0)
         {
@@ -60,6 +54,13 @@ public class ContinueTimerController : MonoBehaviour
 
     private void Update()
     {
+        // With no network the timer is held full, so the offer closes at once; checked here because
+        // the state change that shows this screen restarts the countdown after OnEnable.
+        if(Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            timer = (float)totalTime;
+        }
+
         // The countdown pauses during an ad and uses unscaled time, so it still runs while the
         // game is paused.
         if (!watchingAd)

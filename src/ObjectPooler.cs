@@ -80,7 +80,7 @@ public class ObjectPooler : Singleton<ObjectPooler>
         // grows by one instance.
         if (pool.originalInfo.isExpandable) {
             GameObject tempObj = Instantiate(pool.originalInfo.prefab);
-            tempObj.SetActive(false);
+            tempObj.SetActive(true);
             pool.pool.Add(tempObj);
             return tempObj;
         } else {

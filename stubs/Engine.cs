@@ -37,6 +37,9 @@ namespace UnityEngine {
 		public static IReadOnlyList<string> Errors { get { return state.errors; } }
 		public static Action<string> Output;
 
+		/// The loaded objects of that name, in creation order.
+		public static IEnumerable<GameObject> Objects(string name) { return state.objects.Where(o => o.name == name).ToList(); }
+
 		public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
 
 		/// Unloads everything and puts every static field of the game's and the stand-ins' types back to its first value.

@@ -43,13 +43,13 @@ public abstract class GameTest : IDisposable {
 			Transform aim = target ?? planet.GetComponent<PlanetController>().nextPlanet;
 			Vector3 flight = (Ball.position - planet.position).normalized, wanted = (aim.position - Ball.position).normalized;
 			double angle = Math.Acos(Math.Min(1, Vector3.Dot(flight, wanted))) * 180 / Math.PI;
-			if (Math.Abs(angle - degrees) < 1.3) {
+			if (Math.Abs(angle - degrees) < 1.6) {
 				Tap();
 				return;
 			}
 			Engine.Frame();
 		}
-		throw new Exception("the ball never pointed at its target");
+		throw new Exception("the ball never pointed at its target: " + Ball.parent.name + " " + Ball.position + " circles " + Game.numOfCircles + " " + Game.currentState);
 	}
 
 	/// Shoots perfectly at the next planet and waits for the landing.
@@ -60,7 +60,21 @@ public abstract class GameTest : IDisposable {
 		Assert.Equal(circles + 1, Game.numOfCircles);
 	}
 
-	protected static void StartLevel() {
+	/// Shoots at what comes next (the reflector where a wall stands, else the next planet), off-centre unless told,
+	/// and waits until the ball sits on a planet again.
+	protected static void Land(float degrees = 8) {
+		PlanetController planet = Ball.parent.GetComponent<PlanetController>();
+		GameObject wall = planet.assignedReflector1;
+		// On level 1 the start planet keeps the ball aimed at the next planet.
+		if (planet.startPlanet && Game.GetHighestLevel() == 1) degrees = 0;
+		bool reflect = wall != null && wall.activeInHierarchy;
+		AimAndTap(reflect ? 0 : degrees, reflect ? wall.transform : null);
+		for (int f = 0; f < 300 && (Ball.parent == null || Find<PlayerController>().portaling); f++) Engine.Frame();
+		Assert.NotNull(Ball.parent);
+	}
+
+	protected static void StartLevel(int level = 1) {
+		if (level > 1) Game.SetHighestLevel(level, 0);
 		Click("Play");
 		Wait(0.6f);
 		Assert.Equal(GameState.Gameplay, Game.currentState);
