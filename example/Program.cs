@@ -146,7 +146,7 @@ public static class Scenes {
 		GameObject reflector = Obj("ReflectorWall", prefabs);
 		GameObject reflectorChild = Obj("Reflector", reflector.transform, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(ReflectorController));
 		reflectorChild.tag = "reflector";
-		reflectorChild.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 3f);
+		reflectorChild.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
 		GameObject uiGem = Obj("UIGem", prefabs, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(UIGemController));
 		uiGem.GetComponent<CircleCollider2D>().radius = 0.2f;
 		Obj("ObjectPooler", null, typeof(ObjectPooler)).GetComponent<ObjectPooler>().pooledObjects = new[] {

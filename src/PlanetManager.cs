@@ -151,9 +151,9 @@ public class PlanetManager : Singleton<PlanetManager>
 			planetTransform.gameObject.SetActive(true);
 			PositionPlanet(planetTransform);
 			planetCounter++;
-			// Only levelLength planets are placed, so on short levels the rest keep their previous
-			// positions.
-			if (planetCounter == GameManager.Instance.levelLength)
+			// Only levelLength planets are placed in numbered levels, so on short levels the rest keep
+			// their previous positions; endless mode places them all to keep the chain whole.
+			if (planetCounter == GameManager.Instance.levelLength && !GameManager.Instance.isEndurance)
 			{
 				break;
 			}

@@ -36,28 +36,26 @@ public abstract class GameTest : IDisposable {
 		Engine.Frame();
 	}
 
-	/// Waits until the ball, orbiting its planet, points within degrees of the target (the next planet unless given), then taps.
+	static double Wrap(double degrees) { return (degrees + 540) % 360 - 180; }
+
+	/// Waits until the ball, orbiting its planet, points the given degrees to one side of the target (the next planet
+	/// unless given), then taps: on the frame nearest to that direction, since the next one would be further off.
 	protected static void AimAndTap(float degrees = 0, Transform target = null) {
+		double last = double.NaN;
 		for (int frame = 0; frame < 600; frame++) {
 			Transform planet = Ball.parent;
 			Transform aim = target ?? planet.GetComponent<PlanetController>().nextPlanet;
 			Vector3 flight = (Ball.position - planet.position).normalized, wanted = (aim.position - Ball.position).normalized;
-			double angle = Math.Acos(Math.Min(1, Vector3.Dot(flight, wanted))) * 180 / Math.PI;
-			if (Math.Abs(angle - degrees) < 1.6) {
+			double angle = Math.Atan2(flight.x * wanted.y - flight.y * wanted.x, Vector3.Dot(flight, wanted)) * 180 / Math.PI;
+			double error = Wrap(angle - degrees), next = Wrap(error + Wrap(angle - last));
+			if (!double.IsNaN(next) && Math.Abs(error) <= Math.Abs(next) && (Math.Abs(error) < 1.6 || Math.Abs(error) < 5 && Math.Sign(error) != Math.Sign(next))) {
 				Tap();
 				return;
 			}
+			last = angle;
 			Engine.Frame();
 		}
-		throw new Exception("the ball never pointed at its target: " + Ball.parent.name + " " + Ball.position + " circles " + Game.numOfCircles + " " + Game.currentState);
-	}
-
-	/// Shoots perfectly at the next planet and waits for the landing.
-	protected static void HitNext(float degrees = 0) {
-		int circles = Game.numOfCircles;
-		AimAndTap(degrees);
-		for (int frame = 0; frame < 120 && Game.numOfCircles == circles; frame++) Engine.Frame();
-		Assert.Equal(circles + 1, Game.numOfCircles);
+		throw new Exception("the ball never pointed at its target");
 	}
 
 	/// Shoots at what comes next (the reflector where a wall stands, else the next planet), off-centre unless told,

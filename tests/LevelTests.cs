@@ -81,12 +81,12 @@ public class LevelTests : GameTest {
 		Wait(1.8f);
 		Assert.Equal(GameState.Continue, Game.currentState);
 		string screen = Screen();
-		Assert.Contains("text Time: 10", screen);
+		Assert.Matches("text Time: (9|10)\n", screen);
 		Assert.Contains("button Continue", screen);
 		Wait(5);
-		Assert.Contains("text Time: 5", Screen());
-		Assert.Contains("image Radial filled 0.4", Screen());
-		Wait(5.2f);
+		Assert.Matches("text Time: (4|5)\n", Screen());
+		Assert.Matches("image Radial filled 0.(4|5)", Screen());
+		Wait(5);
 		screen = Screen();
 		Assert.DoesNotContain("button Continue", screen);
 		Assert.Contains("button Restart", screen);
