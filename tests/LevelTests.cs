@@ -259,3 +259,46 @@ public class LevelTests : GameTest {
 		Assert.Contains(glow, theme.LightColors);
 	}
 }
+
+public class LevelRuleTests : GameTest {
+	static Vector3[] Layout() { return Engine.Objects("Planet(Clone)").Select(p => p.transform.position).ToArray(); }
+
+	static void GoHome() {
+		Click("Pause");
+		Click("Home");
+	}
+
+	[Fact]
+	public void LevelLengthIsTwentyPlusTheLevelUpTo33() {
+		StartLevel(4);
+		Assert.Equal(24, Game.levelLength);
+		GoHome();
+		StartLevel(13);
+		Assert.Equal(33, Game.levelLength);
+	}
+
+	[Fact]
+	public void TheSameLevelIsLaidOutTheSameWayEachTime() {
+		StartLevel(3);
+		Vector3[] first = Layout();
+		Land();
+		GoHome();
+		StartLevel(3);
+		Assert.Equal(first, Layout());
+		GoHome();
+		StartLevel(4);
+		Assert.NotEqual(first, Layout());
+	}
+
+	[Fact]
+	public void PositionsAbovePointAreTheNearestPlanetsAboveInHeightOrderAndTheLastIsActivated() {
+		StartLevel(2);
+		Vector3 point = new Vector3(0, 1, 0);
+		Transform[] above = PlanetManager.Instance.GetPositionsAbovePoint(point, 2);
+		float[] heights = Layout().Select(p => p.y).Where(y => y > point.y).OrderBy(y => y).Take(3).ToArray();
+		Assert.Equal(heights, above.Select(t => t.position.y));
+		Wait(0.6f);
+		Assert.True(above[2].GetComponent<Collider2D>().enabled);
+		Assert.False(above[1].GetComponent<Collider2D>().enabled);
+	}
+}
