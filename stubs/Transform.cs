@@ -90,8 +90,6 @@ namespace UnityEngine {
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public int childCount { get { return children.Count; } }
-
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 
