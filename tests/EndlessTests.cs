@@ -37,6 +37,8 @@ public class EndlessTests : GameTest {
 		Assert.True(Game.canShoot);
 		Assert.True(wall);
 		Assert.True(portalPlanets.Count >= 2);
+		// Level 6 by now: spin speeds grow from level 5 on.
+		Assert.True(PlanetManager.Instance.minRotationSpeed > 150);
 	}
 
 	[Fact]
