@@ -83,7 +83,9 @@ public static class Scenes {
 		return go;
 	}
 
-	static GameObject Effect(string name, GameObject root) {
+	/// A pooled effect that returns to its pool when its particles end; made on a new object unless a root is given.
+	static GameObject Effect(string name, GameObject root = null) {
+		root = root ?? Obj(name, prefabs);
 		root.AddComponent<DisableGameObjectAfterParticles>();
 		Obj(name + "Particles", root.transform, typeof(ParticleSystem));
 		return root;
@@ -155,15 +157,15 @@ public static class Scenes {
 			Pool("miniPortal", Portal("MiniPortal", true), 2),
 			Pool("reflector", reflector, 3),
 			Pool("Cube", Obj("Cube", prefabs, typeof(SpriteRenderer)), 40, false, true),
-			Pool("explosion", Effect("Explosion", Obj("Explosion", prefabs)), 2),
-			Pool("fx_hit", Effect("FxHit", Obj("FxHit", prefabs)), 3),
-			Pool("fx_perfecthit", Effect("FxPerfectHit", Obj("FxPerfectHit", prefabs)), 3),
-			Pool("fx_perfecthit02", Effect("FxPerfectHit02", Obj("FxPerfectHit02", prefabs)), 2),
-			Pool("fx_perfecthit03", Effect("FxPerfectHit03", Obj("FxPerfectHit03", prefabs)), 2),
-			Pool("fx_levelend", Effect("FxLevelEnd", Obj("FxLevelEnd", prefabs)), 2),
-			Pool("fx_portal", Effect("FxPortal", Obj("FxPortal", prefabs)), 3),
-			Pool("fx_portalMissed", Effect("FxPortalMissed", Obj("FxPortalMissed", prefabs)), 2),
-			Pool("gemPop", Effect("GemPop", Obj("GemPop", prefabs)), 10),
+			Pool("explosion", Effect("Explosion"), 2),
+			Pool("fx_hit", Effect("FxHit"), 3),
+			Pool("fx_perfecthit", Effect("FxPerfectHit"), 3),
+			Pool("fx_perfecthit02", Effect("FxPerfectHit02"), 2),
+			Pool("fx_perfecthit03", Effect("FxPerfectHit03"), 2),
+			Pool("fx_levelend", Effect("FxLevelEnd"), 2),
+			Pool("fx_portal", Effect("FxPortal"), 3),
+			Pool("fx_portalMissed", Effect("FxPortalMissed"), 2),
+			Pool("gemPop", Effect("GemPop"), 10),
 			Pool("collectableGem", Obj("CollectableGem", prefabs, typeof(SpriteRenderer)), 8),
 			Pool("fx_perfecthit_text", Effect("PerfectText", Label("PerfectText", prefabs, "Perfect!").gameObject), 2),
 			Pool("fx_perfecthit_text_combo", Effect("ComboText", Label("ComboText", prefabs, "Combo!").gameObject), 2),

@@ -177,13 +177,14 @@ namespace UnityEngine {
 					body.target = null;
 				}
 			}
-			var colliders = state.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+			var colliders = state.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider2D>())
+				.Where(c => c.enabled).Select(c => (collider: c, body: c.Body)).ToList();
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			var entered = new List<(Collider2D, Collider2D)>();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
-					Collider2D a = colliders[i], b = colliders[j];
-					if (a.Body == null && b.Body == null || a.Body == b.Body) continue;
+					if (colliders[i].body == null && colliders[j].body == null || colliders[i].body == colliders[j].body) continue;
+					Collider2D a = colliders[i].collider, b = colliders[j].collider;
 					if (!Collider2D.Overlap(a, b)) continue;
 					now.Add((a, b));
 					if (!state.contacts.Contains((a, b))) entered.Add((a, b));

@@ -22,7 +22,7 @@ namespace UnityEngine {
 		/// The first component of the type on an object that is active in the hierarchy, in creation order.
 		public static Object FindObjectOfType(Type type) {
 			foreach (GameObject go in Engine.state.objects.ToArray()) {
-				if (!go.destroyed && go.activeInHierarchy) {
+				if (go.activeInHierarchy) {
 					Component c = go.GetComponent(type);
 					if (c != null) return c;
 				}
@@ -30,8 +30,10 @@ namespace UnityEngine {
 			return null;
 		}
 
+		static GameObject ObjectOf(Object o) { return o as GameObject ?? ((Component)o).gameObject; }
+
 		public static T Instantiate<T>(T original) where T : Object {
-			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+			GameObject source = ObjectOf(original);
 			var map = new Dictionary<Object, Object>();
 			GameObject clone = Clone(source, null, map);
 			clone.name = source.name + "(Clone)";
@@ -43,13 +45,13 @@ namespace UnityEngine {
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+			GameObject source = ObjectOf(original);
 			bool active = source.activeSelf;
 			// Placed before it wakes, as Unity does.
 			source.activeSelf = false;
 			T clone = Instantiate(original);
 			source.activeSelf = active;
-			GameObject go = clone as GameObject ?? ((Component)(Object)clone).gameObject;
+			GameObject go = ObjectOf(clone);
 			go.transform.position = position;
 			go.SetActive(active);
 			return clone;
@@ -205,7 +207,7 @@ namespace UnityEngine {
 			MethodInfo m = FindMethod(GetType(), name);
 			if (m == null) return;
 			try {
-				m.Invoke(this, m.GetParameters().Length == 0 ? null : args);
+				m.Invoke(this, args.Length == 0 ? null : args);
 			} catch (TargetInvocationException e) {
 				Engine.Error(GetType().Name + "." + name + ": " + e.InnerException);
 			}
