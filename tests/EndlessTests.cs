@@ -10,12 +10,6 @@ public class EndlessTests : GameTest {
 		Assert.Equal(GameState.Gameplay, Game.currentState);
 	}
 
-	static void Miss() {
-		AimAndTap(90);
-		Wait(2.5f);
-		Assert.Equal(GameState.Continue, Game.currentState);
-	}
-
 	[Fact]
 	public void EndlessShowsTheScoreRaisesDifficultyEveryTenCirclesAndNeverCompletes() {
 		StartEndless();
@@ -29,7 +23,7 @@ public class EndlessTests : GameTest {
 			Land();
 			Assert.Equal(2 + (Game.numOfCircles + 9) / 10, Game.currentLevel);
 			wall |= Engine.Objects("ReflectorWall(Clone)").Any(r => r.activeInHierarchy);
-			GameObject portal = Engine.Objects("Portal(Clone)").FirstOrDefault(p => p.activeInHierarchy);
+			GameObject portal = Active("Portal(Clone)");
 			if (portal != null) portalPlanets.Add(portal.transform.position.y);
 		}
 		Assert.Contains("text Score: " + Game.numOfCircles, Screen());

@@ -71,6 +71,20 @@ public abstract class GameTest : IDisposable {
 		Assert.NotNull(Ball.parent);
 	}
 
+	/// Shoots sideways past every planet and waits until the Continue offer is due.
+	protected static void Miss() {
+		AimAndTap(90);
+		Wait(2.5f);
+		Assert.Equal(GameState.Continue, Game.currentState);
+	}
+
+	protected static void GoHome() {
+		Click("Pause");
+		Click("Home");
+	}
+
+	protected static GameObject Active(string name) { return Engine.Objects(name).FirstOrDefault(o => o.activeInHierarchy); }
+
 	protected static void StartLevel(int level = 1) {
 		if (level > 1) Game.SetHighestLevel(level, 0);
 		Click("Play");

@@ -5,7 +5,6 @@ using UnityEngine;
 using Xunit;
 
 public class LevelTests : GameTest {
-	static GameObject Active(string name) { return Engine.Objects(name).FirstOrDefault(o => o.activeInHierarchy); }
 	static PlanetController Planet(int index) { return Engine.Objects("Planet(Clone)").ElementAt(index).GetComponent<PlanetController>(); }
 
 	[Fact]
@@ -112,8 +111,7 @@ public class LevelTests : GameTest {
 		Land();
 		Land();
 		Transform last = Ball.parent;
-		AimAndTap(90);
-		Wait(2.5f);
+		Miss();
 		Click("Continue");
 		Assert.Contains("text LoadingScreen: Loading...", Screen());
 		Wait(1.2f);
@@ -133,8 +131,7 @@ public class LevelTests : GameTest {
 	public void AFailedAdRestartsTheCountdownAndNoNetworkClosesTheOffer() {
 		StartLevel();
 		Land();
-		AimAndTap(90);
-		Wait(2.5f);
+		Miss();
 		Wait(3);
 		IronSource.FailNextVideo = true;
 		Click("Continue");
@@ -149,8 +146,7 @@ public class LevelTests : GameTest {
 		Application.internetReachability = NetworkReachability.NotReachable;
 		StartLevel();
 		Land();
-		AimAndTap(90);
-		Wait(2.5f);
+		Miss();
 		Assert.Contains("button Restart", Screen());
 		Assert.DoesNotContain("button Continue", Screen());
 	}
@@ -239,8 +235,7 @@ public class LevelTests : GameTest {
 		Click("Resume");
 		Assert.Equal(1, Time.timeScale);
 		Assert.DoesNotContain("button Resume", Screen());
-		Click("Pause");
-		Click("Home");
+		GoHome();
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(GameState.TitleScreen, Game.currentState);
 		Assert.Contains("button Play", Screen());
@@ -262,11 +257,6 @@ public class LevelTests : GameTest {
 
 public class LevelRuleTests : GameTest {
 	static Vector3[] Layout() { return Engine.Objects("Planet(Clone)").Select(p => p.transform.position).ToArray(); }
-
-	static void GoHome() {
-		Click("Pause");
-		Click("Home");
-	}
 
 	[Fact]
 	public void LevelLengthIsTwentyPlusTheLevelUpTo33() {

@@ -105,8 +105,7 @@ public class MenuTests : GameTest {
 		Assert.True(Logged("Analytics.CustomEvent startLevel [level, 1]") && Logged("Davinci LogCustomEvent startLevel level=1"));
 		Assert.Equal(1, Count("Adjust trackEvent ADJUST_EVENT_TOKEN_LEVEL_1"));
 		foreach (int level in new[] { 2, 5 }) {
-			Click("Pause");
-			Click("Home");
+			GoHome();
 			StartLevel(level);
 			Assert.True(Logged("Davinci LogCustomEvent startLevel level=" + level));
 		}
