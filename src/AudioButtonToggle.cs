@@ -26,6 +26,7 @@ public class AudioButtonToggle : MonoBehaviour
         {
             Singleton<AudioManager>.Instance.ActivateSFX(!Singleton<AudioManager>.Instance.sfxIsOn);
         }
+        Singleton<SaveLoad>.Instance.SaveGame();
     }
 
     /// <summary>

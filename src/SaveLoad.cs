@@ -113,18 +113,18 @@ public class SaveLoad : Singleton<SaveLoad> {
             SaveData data = JsonUtility.FromJson<SaveData>(theString);
 
             GameManager.Instance.SetHighestLevel(data.highestLevel, data.highestEnduranceLevel);
-            GemManager.SetGems(data.gems);
             AudioManager.Instance.ActivateMusic(data.isMusicOn);
             AudioManager.Instance.ActivateSFX(data.isSFXOn);
+            GemManager.SetGems(data.gems);
 
             return true;
         } else {
             // New game defaults: zero gems, highest level 1, endurance level 0, music and SFX on.
+            AudioManager.Instance.ActivateMusic(true);
+            AudioManager.Instance.ActivateSFX(true);
             GemManager.SetGems(0);
             GameManager.Instance.SetHighestLevel(1, 0);
             IsANewGame = true;
-            AudioManager.Instance.ActivateMusic(true);
-            AudioManager.Instance.ActivateSFX(true);
             return false;
         }
     }

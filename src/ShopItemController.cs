@@ -65,6 +65,7 @@ public class ShopItemController : MonoBehaviour {
 
             //remove gems
             GemManager.IncreaseGems(-itemInfo.itemCost);
+            SaveLoad.Instance.SaveGame();
 
             UpdateUI();
 

@@ -47,6 +47,7 @@ public class MenuTests : GameTest {
 		Assert.Equal(Find<ThemeManager>().shopThemes[0].BackgroundColor, Camera.main.backgroundColor);
 
 		Relaunch();
+		Assert.Equal(70, GemManager.gems);
 		ShopItem lava = ShopManager.Instance.items.Single(i => i.itemName == "Lava");
 		Assert.True(lava.bought && lava.selected);
 		Assert.False(ShopManager.Instance.items.Single(i => i.itemName == "Neon").bought);
@@ -79,6 +80,8 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void AudioTogglesSwitchTheMixersAndComeBackAtTheNextStart() {
+		// A second start on a fresh save still has sound.
+		Relaunch();
 		AudioManager audio = AudioManager.Instance;
 		Assert.True(audio.musicIsOn && audio.sfxIsOn);
 		Click("SettingsNav");
@@ -90,8 +93,9 @@ public class MenuTests : GameTest {
 		audio.sfxMixer.GetFloat("sfxVol", out float sfx);
 		Assert.Equal((-80f, -5f), (music, sfx));
 		Assert.Equal(("MusicOff", "SFXOn"), (Icon("Music"), Icon("SFX")));
-		SaveLoad.Instance.SaveGame();
 
+		// Each start must keep what the one before it loaded.
+		Relaunch();
 		Relaunch();
 		Assert.False(AudioManager.Instance.musicIsOn);
 		Assert.True(AudioManager.Instance.sfxIsOn);
