@@ -85,6 +85,7 @@ public class BackgroundCubeManager : MonoBehaviour {
             shapes.Add(cube.transform);
 
             //just for the offset
+            cube = ObjectPooler.Instance.GetObject("Cube");
             currentPos = cam.WorldToViewportPoint(this.currentPos);
             currentPos.x = Random.Range(minFromMiddle, maxFromMiddle);
 

@@ -317,7 +317,7 @@ public class PlanetManager : Singleton<PlanetManager>
 						}
 						else if (planetsSincePortal > 18)
 						{
-							PositionPortal(planetTransform, nextPt);
+							PositionPortal(prevPt, planetTransform);
 						}
 					}
 					else if (GameManager.Instance.currentLevel > 5)
@@ -351,7 +351,8 @@ public class PlanetManager : Singleton<PlanetManager>
 		int counter = 0;
 		foreach (var ptPos in planetTransforms)
 		{
-			sortedDict.Add(counter, ptPos.position.y);
+			if (ptPos.gameObject.activeSelf)
+				sortedDict.Add(counter, ptPos.position.y);
 			counter++;
 		}
 		PlanetController firstPlanetController = null;

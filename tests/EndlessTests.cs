@@ -19,18 +19,21 @@ public class EndlessTests : GameTest {
 		Assert.Equal(2, Game.currentLevel);
 		bool wall = false;
 		var portalPlanets = new System.Collections.Generic.HashSet<float>();
-		while (Game.numOfCircles < 32) {
+		while (Game.numOfCircles < 36) {
 			Land();
 			Assert.Equal(2 + (Game.numOfCircles + 9) / 10, Game.currentLevel);
 			wall |= Engine.Objects("ReflectorWall(Clone)").Any(r => r.activeInHierarchy);
 			GameObject portal = Active("Portal(Clone)");
-			if (portal != null) portalPlanets.Add(portal.transform.position.y);
+			if (portal == null) continue;
+			// Each portal opens ahead of the ball, also those placed as planets are recycled.
+			Assert.True(portal.transform.position.y > Ball.position.y);
+			portalPlanets.Add(portal.transform.position.y);
 		}
 		Assert.Contains("text Score: " + Game.numOfCircles, Screen());
 		Assert.Equal(GameState.Gameplay, Game.currentState);
 		Assert.True(Game.canShoot);
 		Assert.True(wall);
-		Assert.True(portalPlanets.Count >= 2);
+		Assert.True(portalPlanets.Count >= 3);
 		// Level 6 by now: spin speeds grow from level 5 on.
 		Assert.True(PlanetManager.Instance.minRotationSpeed > 150);
 	}

@@ -20,7 +20,7 @@ public class EngineTests : GameTest {
 
 		pooler.DestroyAll();
 		Assert.All(explosions.Concat(planets), o => Assert.False(o.activeSelf));
-		Assert.Equal(20, Engine.Objects("Cube(Clone)").Count(c => c.activeSelf));
+		Assert.Equal(40, Engine.Objects("Cube(Clone)").Count(c => c.activeSelf));
 	}
 
 	[Fact]

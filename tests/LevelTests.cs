@@ -155,7 +155,9 @@ public class LevelTests : GameTest {
 	public void LevelCompleteStartsTheNextLevelAndIsSaved() {
 		StartLevel();
 		Assert.Equal(11, Game.levelLength);
-		while (Game.canShoot) Land();
+		// The last three hits are perfect, so the mini-portal from planet 10 of 11 may carry the ball only to the last one.
+		while (Game.canShoot) Land(Game.numOfCircles < 7 ? 8 : 0);
+		Assert.Equal(4, GemManager.gems);
 		Wait(1.1f);
 		Assert.Equal(GameState.LevelComplete, Game.currentState);
 		Assert.Contains("text LevelComplete: Level complete!", Screen());
