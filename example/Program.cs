@@ -111,6 +111,8 @@ public static class Scenes {
 		GameObject mainCamera = Obj("Main Camera", cameraTarget.transform, typeof(Camera));
 		mainCamera.tag = "MainCamera";
 		mainCamera.transform.localPosition = new Vector3(0, 0, -10);
+		// The view of the play plane 10 units ahead that a 60 degree field of view gives.
+		mainCamera.GetComponent<Camera>().orthographicSize = 10 * (float)Math.Tan(Math.PI / 6);
 		GameObject spikes = Inactive(Obj("Spikes", cameraTarget.transform, typeof(BoxCollider2D)));
 		spikes.tag = "laser";
 		spikes.transform.localPosition = new Vector3(0, -5.5f, 0);
@@ -265,12 +267,12 @@ public static class Scenes {
 
 		GameObject gamePlay = UI("GamePlay", canvas.transform, typeof(GameUIController));
 		GameUIController hud = gamePlay.GetComponent<GameUIController>();
-		hud.progressBar = (RectTransform)UI("ProgressBar", gamePlay.transform).transform;
+		hud.progressBar = (RectTransform)UI("ProgressBar", gamePlay.transform, typeof(Image)).transform;
 		hud.progressBar.sizeDelta = new Vector2(0, 20);
 		hud.levelCompleteObj = Label("LevelComplete", gamePlay.transform, "Level complete!").gameObject;
 		hud.levelCompleteNextLevelText = Label("LevelCompleteNextLevel", hud.levelCompleteObj.transform, "");
 		hud.levelCompleteCircle = UI("LevelCompleteCircle", gamePlay.transform, typeof(Image));
-		hud.bossLevelObj = Label("BossLevel", gamePlay.transform, "Boss level!").gameObject;
+		hud.bossLevelObj = Inactive(Label("BossLevel", gamePlay.transform, "Boss level!").gameObject);
 		hud.TapTutorial = Label("TapTutorial", gamePlay.transform, "Tap to shoot").gameObject;
 		hud.levelUI = UI("LevelUI", gamePlay.transform);
 		hud.currentLevelText = Label("CurrentLevel", hud.levelUI.transform, "");

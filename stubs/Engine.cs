@@ -247,7 +247,13 @@ namespace UnityEngine {
 				foreach (Component c in go.components) {
 					if (c is UI.Text t && t.enabled) text.AppendLine("text " + go.name + ": " + t.text);
 					if (c is UI.Button b && b.enabled) text.AppendLine("button " + go.name + (b.interactable ? "" : " (disabled)"));
-					if (c is UI.Image img && img.enabled && img.fillAmount < 1) text.AppendLine(string.Format("image {0} filled {1:0.00}", go.name, img.fillAmount));
+					if (c is UI.Image img && img.enabled) {
+						string image = "image " + go.name;
+						if (img.fillAmount < 1) image += string.Format(" filled {0:0.00}", img.fillAmount);
+						if (img.sprite != null) image += " sprite " + img.sprite.name;
+						if (go.transform is RectTransform r && (r.sizeDelta.x < Screen.width || r.sizeDelta.y < Screen.height)) image += string.Format(" size {0:0.#} x {1:0.#}", r.sizeDelta.x, r.sizeDelta.y);
+						if (image != "image " + go.name) text.AppendLine(image);
+					}
 				}
 			}
 			foreach (string label in state.labels) text.AppendLine("label " + label);

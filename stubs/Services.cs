@@ -37,23 +37,21 @@ namespace UnityEngine {
 		}
 	}
 
-	/// A perspective camera with a 60 degree field of view, looking along +z.
+	/// An orthographic camera looking along +z: orthographicSize is half the view's height in world units.
 	public class Camera : Behaviour {
 		public Color backgroundColor;
+		public float orthographicSize = 5f;
 		public static Camera main { get { return Engine.MainCamera(); } }
 
-		float HalfHeight(float depth) { return depth * (float)Math.Tan(Math.PI / 6); }
-		float Aspect { get { return (float)Screen.width / Screen.height; } }
+		float HalfWidth { get { return orthographicSize * Screen.width / Screen.height; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p) {
 			Vector3 d = p - transform.position;
-			float h = HalfHeight(d.z), w = h * Aspect;
-			return new Vector3(0.5f + d.x / (2 * w), 0.5f + d.y / (2 * h), d.z);
+			return new Vector3(0.5f + d.x / (2 * HalfWidth), 0.5f + d.y / (2 * orthographicSize), d.z);
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 v) {
-			float h = HalfHeight(v.z), w = h * Aspect;
-			return transform.position + new Vector3((v.x - 0.5f) * 2 * w, (v.y - 0.5f) * 2 * h, v.z);
+			return transform.position + new Vector3((v.x - 0.5f) * 2 * HalfWidth, (v.y - 0.5f) * 2 * orthographicSize, v.z);
 		}
 
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
@@ -117,7 +115,11 @@ namespace UnityEngine {
 namespace UnityEngine.Audio {
 	public class AudioMixer : Object {
 		Dictionary<string, float> values = new Dictionary<string, float>();
-		public bool SetFloat(string name, float value) { values[name] = value; return true; }
+		public bool SetFloat(string name, float value) {
+			Debug.Log("AudioMixer " + this.name + " SetFloat " + name + " " + value);
+			values[name] = value;
+			return true;
+		}
 		public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
 	}
 }

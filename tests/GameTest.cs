@@ -39,7 +39,8 @@ public abstract class GameTest : IDisposable {
 	static double Wrap(double degrees) { return (degrees + 540) % 360 - 180; }
 
 	/// Waits until the ball, orbiting its planet, points the given degrees to one side of the target (the next planet
-	/// unless given), then taps: on the frame nearest to that direction, since the next one would be further off.
+	/// unless given), then taps: on the frame nearest to that direction, since the next one would be further off, once
+	/// it is within 1.6 degrees or it has just passed it or is about to.
 	protected static void AimAndTap(float degrees = 0, Transform target = null) {
 		double last = double.NaN;
 		for (int frame = 0; frame < 600; frame++) {
@@ -48,7 +49,7 @@ public abstract class GameTest : IDisposable {
 			Vector3 flight = (Ball.position - planet.position).normalized, wanted = (aim.position - Ball.position).normalized;
 			double angle = Math.Atan2(flight.x * wanted.y - flight.y * wanted.x, Vector3.Dot(flight, wanted)) * 180 / Math.PI;
 			double error = Wrap(angle - degrees), next = Wrap(error + Wrap(angle - last));
-			if (!double.IsNaN(next) && Math.Abs(error) <= Math.Abs(next) && (Math.Abs(error) < 1.6 || Math.Abs(error) < 5 && Math.Sign(error) != Math.Sign(next))) {
+			if (!double.IsNaN(next) && Math.Abs(error) <= Math.Abs(next) && (Math.Abs(error) < 1.6 || Math.Abs(error) < 5 && (Math.Sign(error) != Math.Sign(next) || Math.Sign(error) != Math.Sign(Wrap(last - degrees))))) {
 				Tap();
 				return;
 			}

@@ -19,7 +19,7 @@ public class LevelTests : GameTest {
 		Wait(0.5f);
 		Assert.Equal(first, Ball.parent);
 		Assert.Equal(1, Game.numOfCircles);
-		Assert.Equal(375f / 11, Find<GameUIController>().progressBar.sizeDelta.x, 2);
+		Assert.Contains("image ProgressBar size 34.1 x 20", Screen());
 		Assert.True(Logged("AudioSource.Play Bell"));
 		Wait(0.6f);
 		Assert.True(first.GetComponent<PlanetController>().nextPlanet.GetComponent<Collider2D>().enabled);
@@ -219,6 +219,9 @@ public class LevelTests : GameTest {
 		GameObject wall = Ball.parent.GetComponent<PlanetController>().assignedReflector1;
 		Assert.True(wall.activeInHierarchy);
 		Assert.Contains("reflector Reflector", Screen());
+		// It stands near the screen's side away from the planet it sends the ball to.
+		float side = Ball.parent.GetComponent<PlanetController>().nextPlanet.position.x > 0 ? 0.09f : 0.91f;
+		Assert.Equal(side, Camera.main.WorldToViewportPoint(wall.transform.position).x, 2);
 		int circles = Game.numOfCircles;
 		Land();
 		Assert.Equal(circles + 1, Game.numOfCircles);
