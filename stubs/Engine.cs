@@ -248,11 +248,11 @@ namespace UnityEngine {
 					if (c is UI.Text t && t.enabled) text.AppendLine("text " + go.name + ": " + t.text);
 					if (c is UI.Button b && b.enabled) text.AppendLine("button " + go.name + (b.interactable ? "" : " (disabled)"));
 					if (c is UI.Image img && img.enabled) {
-						string image = "image " + go.name;
-						if (img.fillAmount < 1) image += string.Format(" filled {0:0.00}", img.fillAmount);
-						if (img.sprite != null) image += " sprite " + img.sprite.name;
-						if (go.transform is RectTransform r && (r.sizeDelta.x < Screen.width || r.sizeDelta.y < Screen.height)) image += string.Format(" size {0:0.#} x {1:0.#}", r.sizeDelta.x, r.sizeDelta.y);
-						if (image != "image " + go.name) text.AppendLine(image);
+						string shown = "";
+						if (img.fillAmount < 1) shown += string.Format(" filled {0:0.00}", img.fillAmount);
+						if (img.sprite != null) shown += " sprite " + img.sprite.name;
+						if (go.transform is RectTransform r && (r.sizeDelta.x < Screen.width || r.sizeDelta.y < Screen.height)) shown += string.Format(" size {0:0.#} x {1:0.#}", r.sizeDelta.x, r.sizeDelta.y);
+						if (shown.Length > 0) text.AppendLine("image " + go.name + shown);
 					}
 				}
 			}
