@@ -64,8 +64,9 @@ public class SaveLoad : Singleton<SaveLoad> {
     private string dataPath;
 
     private void Awake() {
-        // Set in Awake, so every save and load call needs this object to have awoken first.
-        dataPath = Application.persistentDataPath;
+        // Set in Awake, so every save and load call needs this object to have awoken first. The
+        // separator puts each file name inside the data folder.
+        dataPath = Application.persistentDataPath + "/";
     }
 
     public void SaveGame() {

@@ -47,7 +47,7 @@ public class EndlessTests : GameTest {
 		Miss();
 		Click("NoThanks");
 		Assert.Contains("text NewRecord: New record!", Screen());
-		Assert.Contains("\"highestEnduranceLevel\":2", File.ReadAllText(SavePath + "SaveData.txt"));
+		Assert.Contains("\"highestEnduranceLevel\":2", File.ReadAllText(Path.Combine(SavePath, "SaveData.txt")));
 
 		Relaunch();
 		StartEndless();

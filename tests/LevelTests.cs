@@ -164,7 +164,7 @@ public class LevelTests : GameTest {
 		Wait(2.1f);
 		Assert.Equal(GameState.Gameplay, Game.currentState);
 		Assert.Contains("text CurrentLevel: 2", Screen());
-		Assert.Contains("\"highestLevel\":2", File.ReadAllText(SavePath + "SaveData.txt"));
+		Assert.Contains("\"highestLevel\":2", File.ReadAllText(Path.Combine(SavePath, "SaveData.txt")));
 		Relaunch();
 		Assert.Equal(2, Game.GetHighestLevel());
 	}

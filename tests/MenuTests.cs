@@ -40,7 +40,7 @@ public class MenuTests : GameTest {
 		Assert.DoesNotContain("text Selected", Screen());
 		Click("ShopItem(Clone)", 1);
 		Assert.Equal(70, GemManager.gems);
-		Assert.Contains("\"itemName\":\"Lava\",\"itemCost\":50,\"bought\":true,\"selected\":true", File.ReadAllText(SavePath + "ShopItemsData.txt"));
+		Assert.Contains("\"itemName\":\"Lava\",\"itemCost\":50,\"bought\":true,\"selected\":true", File.ReadAllText(Path.Combine(SavePath, "ShopItemsData.txt")));
 		Click("HomeNav");
 		Wait(1);
 		StartLevel();
@@ -62,7 +62,7 @@ public class MenuTests : GameTest {
 		Assert.Contains("button FreeGems (disabled)", Screen());
 		Wait(1.1f);
 		Assert.Equal(10, GemManager.gems);
-		Assert.Contains("\"gems\":10", File.ReadAllText(SavePath + "SaveData.txt"));
+		Assert.Contains("\"gems\":10", File.ReadAllText(Path.Combine(SavePath, "SaveData.txt")));
 		Assert.Contains("button FreeGems\n", Screen());
 		Assert.DoesNotContain("LoadingScreen", Screen());
 		Wait(1.1f);
@@ -152,7 +152,7 @@ public class MenuTests : GameTest {
 		Game.playerStats.ballsBanked = 12;
 		SaveLoad.Instance.SavePlayerData();
 		SaveLoad.Instance.SaveHasRated();
-		Assert.Contains("\"hasRatedGame\":true", File.ReadAllText(SavePath + "HasRated.txt"));
+		Assert.Contains("\"hasRatedGame\":true", File.ReadAllText(Path.Combine(SavePath, "HasRated.txt")));
 		Relaunch();
 		Assert.Equal((3, 12), (Game.playerStats.games, Game.playerStats.ballsBanked));
 	}
