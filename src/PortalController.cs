@@ -93,7 +93,7 @@ public class PortalController : MonoBehaviour {
         if (goLeft) {
             points.Add(point + Vector3.up * 1f); //add immediate point above to keep a bit straight
         } else {
-            points.Add(point - Vector3.up * 1f); //add immediate point above to keep a bit straight
+            points.Add(point + Vector3.up * 1f); //add immediate point above to keep a bit straight
         }
 
 

@@ -184,9 +184,12 @@ public class LevelTests : GameTest {
 		Assert.NotEqual(GameState.Gameplay, Game.currentState);
 	}
 
-	[Fact]
-	public void APortalCarriesTheBallOverTheNextPlanets() {
-		StartLevel(2);
+	// On level 2 the planet after the portal lies to its left, on level 3 to its right.
+	[Theory]
+	[InlineData(2)]
+	[InlineData(3)]
+	public void APortalCarriesTheBallOverTheNextPlanets(int level) {
+		StartLevel(level);
 		for (int i = 0; i < 8; i++) Land();
 		PortalController portal = Planet(7).assignedPortal.GetComponent<PortalController>();
 		Assert.Equal(Planet(7).transform, Ball.parent);
@@ -195,6 +198,8 @@ public class LevelTests : GameTest {
 		AimAndTap(0, portal.transform);
 		for (int f = 0; f < 30 && !Find<PlayerController>().portaling; f++) Engine.Frame();
 		Assert.True(Find<PlayerController>().portaling);
+		// The path only climbs, from the portal on.
+		for (int i = 0; i < 100; i++) Assert.True(portal.GetPositionAlongPath(i / 100f).y <= portal.GetPositionAlongPath((i + 1) / 100f).y);
 		Assert.Equal(7, Engine.Objects("CollectableGem(Clone)").Count(g => g.activeInHierarchy));
 		Wait(2);
 		Assert.False(Find<PlayerController>().portaling);
