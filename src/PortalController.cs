@@ -32,6 +32,10 @@ public class PortalController : MonoBehaviour {
         GameManager.circleHit += GameManager_CircleHit;
     }
 
+    private void OnDestroy() {
+        GameManager.circleHit -= GameManager_CircleHit;
+    }
+
     private void OnEnable() {
         if (isMini) {
             maxLength = 2;

@@ -36,6 +36,12 @@ public class ThemeManager : Singleton<ThemeManager>
         ShopItemController.selectedThemesUpdated += UpdateActiveThemes;
     }
 
+    void OnDestroy()
+    {
+        GameManager.stateChanged -= GameManager_StateChanged;
+        ShopItemController.selectedThemesUpdated -= UpdateActiveThemes;
+    }
+
     void UpdateActiveThemes()
     {
         activeThemes.Clear();

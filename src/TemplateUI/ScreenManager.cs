@@ -25,6 +25,11 @@ namespace TemplateUI {
 			GemManager.GemValueChanged += GemManager_GemValueChanged;
 		}
 
+		private void OnDestroy() {
+			GameManager.stateChanged -= GameManager_StateChanged;
+			GemManager.GemValueChanged -= GemManager_GemValueChanged;
+		}
+
 		private void Start() {
 			ChangeScreen(UIScreen.mainMenu, null);
 		}
