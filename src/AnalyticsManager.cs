@@ -63,8 +63,7 @@ public class AnalyticsManager : MonoBehaviour {
 
     public void WatchedVideo() {
 
-        // The reported level is always 1, not the current level.
-        int level = 1;
+        int level = GameManager.Instance.currentLevel;
 
         Analytics.CustomEvent("watchedVideo", new Dictionary<string, object>
             {

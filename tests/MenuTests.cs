@@ -125,7 +125,7 @@ public class MenuTests : GameTest {
 		}
 
 		Core.AnalyticsManager.WatchedVideo();
-		Assert.True(Logged("Analytics.CustomEvent watchedVideo [level, 1]") && Logged("Davinci LogCustomEvent continueUsed level=1") && Logged("ADJUST_EVENT_TOKEN_WATCHED_VIDEO"));
+		Assert.True(Logged("Analytics.CustomEvent watchedVideo [level, 5]") && Logged("Davinci LogCustomEvent continueUsed level=5") && Logged("ADJUST_EVENT_TOKEN_WATCHED_VIDEO"));
 		Core.AnalyticsManager.PurchaseIAP("gems100", 0.99m, "USD");
 		Assert.True(Logged("Analytics.Transaction gems100 0.99 USD") && Logged("Facebook LogPurchase 0.99 USD [purchase_id, gems100]"));
 		Assert.True(Logged("Davinci LogCustomEvent purchaseIAP productId=gems100, price=0.99, currencyCode=USD"));
