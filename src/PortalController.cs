@@ -186,7 +186,8 @@ public class PortalController : MonoBehaviour {
 
             if (!isMini) {
                 var portalFX = ObjectPooler.Instance.GetObject("fx_portal");
-                portalFX.transform.position = transform.position;
+                if (portalFX != null)
+                    portalFX.transform.position = transform.position;
             } 
 
             for (int i = 0; i < children.Length; i++) {
