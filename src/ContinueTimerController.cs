@@ -58,7 +58,7 @@ public class ContinueTimerController : MonoBehaviour
         // the state change that shows this screen restarts the countdown after OnEnable.
         if(Application.internetReachability == NetworkReachability.NotReachable)
         {
-            timer = (float)totalTime;
+            timer = totalTime;
         }
 
         // The countdown pauses during an ad and uses unscaled time, so it still runs while the
@@ -70,9 +70,9 @@ public class ContinueTimerController : MonoBehaviour
             CloseButtonClicked();
 
         // Shows the seconds left, e.g. timer 3.4 displays 7.
-        timeText.text = ((float)totalTime - Mathf.Round(timer)).ToString();
-        // Hard-coded 10 matches totalTime. Fill drops from 1 to 0 over the countdown.
-        radial.fillAmount = (1.0f - timer / 10);
+        timeText.text = (totalTime - Mathf.Round(timer)).ToString();
+        // Fill drops from 1 to 0 over the countdown.
+        radial.fillAmount = (1.0f - timer / totalTime);
     }
 
     public void RestartClicked()
@@ -124,7 +124,7 @@ public class ContinueTimerController : MonoBehaviour
         else
         {
             UnityEngine.Analytics.AnalyticsEvent.AdSkip(true, null, "Continue Button");
-            RewarededAdFail();
+            RewardedAdFail();
         }
     }
 
@@ -155,7 +155,7 @@ public class ContinueTimerController : MonoBehaviour
         Singleton<PlanetManager>.Instance.hasHitFirst = false;
     }
 
-    void RewarededAdFail()
+    void RewardedAdFail()
     {
         // A failed or skipped ad restarts the full countdown rather than ending the offer.
         timer = 0;
