@@ -145,7 +145,6 @@ public class PlanetManager : Singleton<PlanetManager>
 		// Seeding with the level makes every attempt at the same level produce the same layout.
 		Random.InitState(GameManager.Instance.currentLevel);
 
-		int counter = 0;
 		foreach (Transform planetTransform in planetTransforms)
 		{
 			planetTransform.gameObject.SetActive(true);
@@ -157,9 +156,8 @@ public class PlanetManager : Singleton<PlanetManager>
 			{
 				break;
 			}
-			counter++;
 		}
-		counter = 0;
+		int counter = 0;
 
 		foreach (PlanetController pc in planetControllers)
 		{
@@ -290,16 +288,6 @@ public class PlanetManager : Singleton<PlanetManager>
 						prevPt = planetTransforms[i - 1];
 					}
 
-					Transform nextPt = null;
-					if (i == planetTransforms.Count-1)
-						{
-							nextPt = planetTransforms[0];
-						}
-						else
-						{
-							nextPt = planetTransforms[i + 1];
-						}
-
 					Transform planetTransform = planetTransforms[i];
 					PlanetController pc = planetControllers[i];
 
@@ -347,31 +335,31 @@ public class PlanetManager : Singleton<PlanetManager>
 	{
 		List<Transform> positions = new List<Transform>();
 		int count = 0;
-		Dictionary<int, float> sortedDict = new Dictionary<int, float>();
+		Dictionary<int, float> planetHeights = new Dictionary<int, float>();
 		int counter = 0;
-		foreach (var ptPos in planetTransforms)
+		foreach (var planetTransform in planetTransforms)
 		{
-			if (ptPos.gameObject.activeSelf)
-				sortedDict.Add(counter, ptPos.position.y);
+			if (planetTransform.gameObject.activeSelf)
+				planetHeights.Add(counter, planetTransform.position.y);
 			counter++;
 		}
-		PlanetController firstPlanetController = null;
+		PlanetController lastPlanetController = null;
 
 		// Planets are walked from lowest to highest; up to maxLength+1 above the point are
 		// returned, and the last one collected is activated. With none above the point,
-		// firstPlanetController stays null.
-		foreach (var item in sortedDict.OrderBy(n => n.Value))
+		// lastPlanetController stays null.
+		foreach (var item in planetHeights.OrderBy(n => n.Value))
 		{
 			if (item.Value > point.y)
 			{
 				positions.Add(planetTransforms[item.Key]);
 				count++;
-				firstPlanetController = planetControllers[item.Key];
+				lastPlanetController = planetControllers[item.Key];
 				if (count > maxLength)
 					break;
 			}
 		}
-		firstPlanetController.ActivatePlanet(false);
+		lastPlanetController.ActivatePlanet(false);
 
 		return positions.ToArray();
 	}
