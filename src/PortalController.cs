@@ -87,8 +87,6 @@ public class PortalController : MonoBehaviour {
         //initial swirl direction to left or right
         bool goLeft = planets[0].position.x < transform.position.x;
 
-        int max = 0;
-
         Vector3 point = transform.position;
         float crv = 3;
 
@@ -165,7 +163,7 @@ public class PortalController : MonoBehaviour {
         float t = Mathf.Lerp(0, total, time);
 
         if (Mathf.Ceil(t) < path.Length) {
-            return Vector3.Lerp(path[(int)Mathf.Floor(t)], path[(int)Mathf.Ceil(t)], t - (int)Mathf.Floor(t));
+            return Vector3.Lerp(path[(int)Mathf.Floor(t)], path[(int)Mathf.Ceil(t)], t - Mathf.Floor(t));
 
         } else {
             return path[path.Length - 1];
