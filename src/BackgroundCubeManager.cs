@@ -50,9 +50,9 @@ public class BackgroundCubeManager : MonoBehaviour {
 
                 // Cubes nearer the centre are pushed further back, e.g. x = 2 puts them 28 units
                 // forward.
-                float yOff = 30 - Mathf.Abs(shape.transform.position.x);
+                float zOff = 30 - Mathf.Abs(shape.transform.position.x);
 
-                shape.transform.position = shape.transform.position + Vector3.forward * yOff;
+                shape.transform.position = shape.transform.position + Vector3.forward * zOff;
 
                 spawnNew = true;
             }
@@ -72,33 +72,33 @@ public class BackgroundCubeManager : MonoBehaviour {
             var cube = ObjectPooler.Instance.GetObject("Cube");
             cube.SetActive(true);
 
-            Vector3 currentPos = cam.WorldToViewportPoint(this.currentPos);
-            currentPos.x = Random.Range(minFromMiddle, maxFromMiddle);
+            Vector3 viewportPos = cam.WorldToViewportPoint(currentPos);
+            viewportPos.x = Random.Range(minFromMiddle, maxFromMiddle);
 
-            cube.transform.position = cam.ViewportToWorldPoint(currentPos);
+            cube.transform.position = cam.ViewportToWorldPoint(viewportPos);
 
-            float yOff = 30 - Mathf.Abs(cube.transform.position.x);
+            float zOff = 30 - Mathf.Abs(cube.transform.position.x);
 
-            cube.transform.position = cube.transform.position + Vector3.forward * yOff;
+            cube.transform.position = cube.transform.position + Vector3.forward * zOff;
             cube.transform.localEulerAngles = new Vector3(0, 0, 45);
 
             shapes.Add(cube.transform);
 
             //just for the offset
             cube = ObjectPooler.Instance.GetObject("Cube");
-            currentPos = cam.WorldToViewportPoint(this.currentPos);
-            currentPos.x = Random.Range(minFromMiddle, maxFromMiddle);
+            viewportPos = cam.WorldToViewportPoint(currentPos);
+            viewportPos.x = Random.Range(minFromMiddle, maxFromMiddle);
 
-            cube.transform.position = cam.ViewportToWorldPoint(currentPos);
+            cube.transform.position = cam.ViewportToWorldPoint(viewportPos);
 
-            yOff = 30 - Mathf.Abs(cube.transform.position.x);
+            zOff = 30 - Mathf.Abs(cube.transform.position.x);
 
-            cube.transform.position = cube.transform.position + Vector3.forward * yOff;
+            cube.transform.position = cube.transform.position + Vector3.forward * zOff;
             cube.transform.localEulerAngles = new Vector3(0, 0, 45);
 
             shapes.Add(cube.transform);
 
-            this.currentPos = this.currentPos + Vector3.up * Random.Range(minDist, maxDist);
+            currentPos = currentPos + Vector3.up * Random.Range(minDist, maxDist);
         }
     }
 
