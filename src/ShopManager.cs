@@ -166,8 +166,8 @@ public class ShopManager : Singleton<ShopManager>
 	private IEnumerator CreateGems(Vector3 position, int numOfGems) {
 		for (int i = 0; i < numOfGems; i++)
 		{
-			GameObject newBall = ObjectPooler.Instance.GetObject("uiGem");
-			newBall.transform.position = position;
+			GameObject newGem = ObjectPooler.Instance.GetObject("uiGem");
+			newGem.transform.position = position;
 			yield return new WaitForSeconds(.1f);
 		}
 	
