@@ -127,7 +127,7 @@ public class PlayerController : MonoBehaviour {
             //rotate to align with parent planet
             transform.up = trans.parent.position - trans.position;
 
-            if (Input.GetMouseButtonDown(0) && ZalviZo.Singleton<GameManager>.Instance.canShoot && Time.timeScale > 0) {
+            if (Input.GetMouseButtonDown(0) && Singleton<GameManager>.Instance.canShoot && Time.timeScale > 0) {
                 Vector3 vpos = cam.ScreenToViewportPoint(Input.mousePosition);
 
                 //if pause button, we don't shoot
@@ -204,11 +204,11 @@ public class PlayerController : MonoBehaviour {
                 if (currentPortal != null)
                     currentPortal.gameObject.SetActive(false);
 
-                var shakeHit = ZalviZo.Singleton<ObjectPooler>.Instance.GetObject("fx_perfecthit");
+                var shakeHit = Singleton<ObjectPooler>.Instance.GetObject("fx_perfecthit");
                 shakeHit.transform.position = collision.transform.position;
                 shakeHit.transform.localScale = collision.transform.localScale;
 
-                ZalviZo.Singleton<PlanetManager>.Instance.shakeyCam.Priority = 11;
+                Singleton<PlanetManager>.Instance.shakeyCam.Priority = 11;
                 Invoke("InvokeShakeyStop", 0.1f);
             }
 
@@ -261,7 +261,7 @@ public class PlayerController : MonoBehaviour {
                             trans.localScale = Vector3.one * 0.3487454f;
                         }
 
-                        GameObject portalMini = ZalviZo.Singleton<ObjectPooler>.Instance.GetObject("miniPortal");
+                        GameObject portalMini = Singleton<ObjectPooler>.Instance.GetObject("miniPortal");
                         portalMini.transform.position = trans.position;
                         return;
                     }
@@ -287,7 +287,7 @@ public class PlayerController : MonoBehaviour {
                 // kill the ball.
                 collider.enabled = false;
 
-                ZalviZo.Singleton<PlanetManager>.Instance.shakeyCam.Priority = 11;
+                Singleton<PlanetManager>.Instance.shakeyCam.Priority = 11;
                 Invoke("InvokeShakeyStop", 0.1f);
             }
         } else if (collision.transform.tag == "planetReflector") {
@@ -312,7 +312,7 @@ public class PlayerController : MonoBehaviour {
 
     private void InvokeShakeyStop() {
         // Priority 11 raised the shake camera above one at a lower priority; 9 hands control back.
-        ZalviZo.Singleton<PlanetManager>.Instance.shakeyCam.Priority = 9;
+        Singleton<PlanetManager>.Instance.shakeyCam.Priority = 9;
     }
 
     public void HitPortal(PortalController portal) {
@@ -350,7 +350,7 @@ public class PlayerController : MonoBehaviour {
             body.MovePosition(currentPortal.GetPositionAlongPath(time));
 
             // Activates planets as the ball passes so one exists to land on when the path ends.
-            ZalviZo.Singleton<PlanetManager>.Instance.ActivateSpecificPlanet(trans.position);
+            Singleton<PlanetManager>.Instance.ActivateSpecificPlanet(trans.position);
 
             yield return null;
         }
