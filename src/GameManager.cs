@@ -61,10 +61,10 @@ public class GameManager : Singleton<GameManager>
 	/// Restores saved progress. levelLength is added to rather than set, so calling this twice
 	/// grows it twice; Reset later recomputes it for levels 2 and up.
 	/// </summary>
-	public void SetHighestLevel(int level, int enduranceLevel)
+	public void SetHighestLevel(int level, int highestEnduranceLevel)
 	{
 		_currentLevel = level;
-		highestEndurance = enduranceLevel;
+		highestEndurance = highestEnduranceLevel;
 		levelLength += level;
 
 		if (circleHit != null)
